@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -67,6 +68,17 @@ public class GameplayManager : MonoBehaviour
     public void OnLevelup()
     {
         levelUpPanel.SetActive(true);
+        // One button per offered skill; the last level-up's buttons go.
+        foreach (Transform tr in levelUpPanel.transform)
+        {
+            Destroy(tr.gameObject);
+        }
+        foreach (GameObject skill in ChoseSkill())
+        {
+            GameObject b = Instantiate(button, levelUpPanel.transform);
+            b.GetComponent<TextMeshProUGUI>().text = skill.GetComponent<Skill>().description;
+            b.GetComponent<Button>().onClick.AddListener(() => AddSkill(skill));
+        }
         // Gameplay is paused until AddSkill sets timeScale back to 1.
         Time.timeScale = 0;
     }

@@ -93,14 +93,14 @@ public class GameTests
     [Fact]
     public void HudShowsHpExpAndTheClock()
     {
-        Assert.Equal("Hp :300", SampleScene.hpText.text);
+        Assert.Equal("Hp :1000", SampleScene.hpText.text);
         Assert.Equal("Exp :0", SampleScene.expText.text);
         player.RecieveDamage(30);
         player.GetExperience(25);
-        Assert.Equal("Hp :270", SampleScene.hpText.text);
+        Assert.Equal("Hp :970", SampleScene.hpText.text);
         Assert.Equal("Exp :25", SampleScene.expText.text);
         Assert.Equal(0.25f, Get<GameObject>(player, "expBar").transform.localScale.x);
-        Assert.Equal(0.9f, Get<GameObject>(player, "hpBar").transform.localScale.x);
+        Assert.Equal(0.97f, Get<GameObject>(player, "hpBar").transform.localScale.x);
         Time.timeSinceLevelLoad = 65;
         Engine.Step(0.01f);
         Assert.Equal("01:05", SampleScene.clock.text);
@@ -146,12 +146,12 @@ public class GameTests
         var melee = Spawn(spawner.tier1list.OfType<MeleeEnemy>().First(), 3, 0);
         Frames(0.3f);
         Assert.True(melee.transform.position.x < 2.5f);
-        Real(2, () => Hp < 300);
-        Assert.Equal(295, Hp);
+        Real(2, () => Hp < 1000);
+        Assert.Equal(995, Hp);
         Assert.True(melee.stunned);
         Assert.True(melee.currentAttackCD > 0);
         Real(0.5f);
-        Assert.Equal(295, Hp);
+        Assert.Equal(995, Hp);
     }
 
     [Fact]
@@ -162,8 +162,8 @@ public class GameTests
         Real(2, () => All<EnemyProj>().Count > 0);
         var bullet = Assert.Single(All<EnemyProj>());
         Assert.True(bullet.transform.up.x < -0.99f);
-        Real(2, () => Hp < 300);
-        Assert.Equal(295, Hp);
+        Real(2, () => Hp < 1000);
+        Assert.Equal(995, Hp);
         Assert.True(bullet == null);
         var stray = UnityEngine.Object.Instantiate(Get<GameObject>(ranged, "projectile"), new Vector2(0, 5), Quaternion.identity);
         Frames(10.1f, 0.5f);
@@ -175,8 +175,8 @@ public class GameTests
     {
         Unarmed();
         var jumper = Spawn(spawner.tier2list.OfType<JumpingEnemy>().First(), 3, 0);
-        Real(2.5f, () => Hp < 300);
-        Assert.Equal(290, Hp);
+        Real(2.5f, () => Hp < 1000);
+        Assert.Equal(990, Hp);
         Assert.True(Vector3.Distance(jumper.transform.position, player.transform.position) < 1.5f);
     }
 
@@ -185,8 +185,8 @@ public class GameTests
     {
         Unarmed();
         var boss = Spawn(Get<GameObject>(spawner, "bossGm").GetComponent<Boss>(), 3, 0);
-        Real(3, () => Hp < 300);
-        Assert.True(Hp < 300);
+        Real(3, () => Hp < 1000);
+        Assert.True(Hp < 1000);
         Assert.False(SampleScene.winPanel.activeSelf);
         boss.RecieveRamage(1000);
         Assert.True(SampleScene.winPanel.activeSelf);
@@ -202,12 +202,12 @@ public class GameTests
         Assert.Same(boss.transform, ram.transform.parent);
         ram.SetActive(true);
         Frames(0.1f);
-        Assert.Equal(285, Hp);
+        Assert.Equal(985, Hp);
         ram.SetActive(false);
         Frames(0.1f);
         ram.SetActive(true);
         Frames(0.1f);
-        Assert.Equal(270, Hp);
+        Assert.Equal(970, Hp);
     }
 
     [Fact]
@@ -216,7 +216,7 @@ public class GameTests
         var boss = Get<GameObject>(spawner, "bossGm").GetComponent<Boss>();
         UnityEngine.Object.Instantiate(Get<GameObject>(boss, "explosion"), Vector3.zero, Quaternion.identity);
         Frames(0.1f);
-        Assert.Equal(290, Hp);
+        Assert.Equal(990, Hp);
         Real(1.5f, () => All<Explosion>().Count > 1);
         var clones = All<Explosion>().Where(e => e.transform.position.x != 0 || e.transform.position.y != 0).ToList();
         Assert.Equal(4, clones.Count);
@@ -232,7 +232,7 @@ public class GameTests
     {
         var melee = Spawn(spawner.tier1list.OfType<MeleeEnemy>().First(), 0, 8);
         Unarmed();
-        melee.RecieveRamage(40);
+        melee.RecieveRamage(20);
         Assert.Equal(0, melee.GetComponent<SpriteRenderer>().material.color.g);
         Frames(0.05f);
         Assert.True(melee != null);
@@ -300,7 +300,8 @@ public class GameTests
         var far = Spawn(spawner.tier1list[0], -7, 0);
         var near = Spawn(spawner.tier1list[0], 0, 4);
         Frames(0.5f);
-        Assert.Equal(0, near.GetComponent<SpriteRenderer>().material.color.g);
+        Assert.True(near == null);
+        Assert.True(far != null);
         Assert.Equal(1, far.GetComponent<SpriteRenderer>().material.color.g);
     }
 
@@ -374,9 +375,9 @@ public class GameTests
         var bullet = UnityEngine.Object.Instantiate(Get<GameObject>(spawner.tier1list.OfType<RangedEnemy>().First(), "projectile"), new Vector2(0, 1), Quaternion.Euler(0, 0, 180));
         Frames(0.1f);
         Assert.True(bullet == null);
-        Assert.Equal(300, Hp);
+        Assert.Equal(1000, Hp);
         Frames(0.4f);
-        Assert.Equal(0, Get<int>(enemy, "currentHitPoints"));
+        Assert.True(enemy == null);
         Frames(0.6f);
         Assert.True(wave == null);
     }
@@ -386,14 +387,14 @@ public class GameTests
     {
         var oldPlayer = player;
         Frames(5);
-        player.RecieveDamage(301);
+        player.RecieveDamage(1001);
         Assert.True(SampleScene.losePanel.activeSelf);
         Assert.Equal(0, Time.timeScale);
         SampleScene.losePanel.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
         Engine.Step(0.01f);
         Assert.True(oldPlayer == null);
         Assert.Same(SampleScene.player, Player.instance);
-        Assert.Equal("Hp :300", SampleScene.hpText.text);
+        Assert.Equal("Hp :1000", SampleScene.hpText.text);
         Assert.Equal(1, Time.timeScale);
         Assert.Empty(spawner.livingEnemies);
         Assert.False(SampleScene.losePanel.activeSelf);

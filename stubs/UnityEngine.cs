@@ -44,7 +44,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         // In the scene: not destroyed, not part of a prefab, and active.
         internal bool live => !destroyed && !template && activeSelf && (transform.parent is null || transform.parent.gameObject.live);
 

@@ -36,7 +36,7 @@ namespace DG.Tweening
 
         public Tween SetEase(Ease ease) { this.ease = ease; curve = null; return this; }
         public Tween SetEase(AnimationCurve curve) { this.curve = curve; return this; }
-        // -1 loops for ever.
+        // Loops for ever when loops is -1, the only count the scripts use.
         public Tween SetLoops(int loops) { this.loops = loops; return this; }
         public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }
         public void Kill() => killed = true;
@@ -58,11 +58,7 @@ namespace DG.Tweening
         {
             apply ??= start();
             elapsed += deltaTime;
-            if (loops != 1 && elapsed >= duration)
-            {
-                elapsed %= duration;
-                if (loops > 1) loops--;
-            }
+            if (loops < 0) elapsed %= duration;
             float progress = Math.Min(elapsed / duration, 1);
             apply(curve != null ? curve.Evaluate(progress) : ease == Ease.Linear ? progress : progress * (2 - progress));
             if (progress < 1) return;
@@ -76,7 +72,7 @@ namespace DG.Tweening
         public static Tween DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
             new Tween(t, duration, () => { var from = t.position; return p => t.position = from + (endValue - from) * p; });
 
-        public static Tween DOMoveZ(this Transform t, float endValue, float duration, bool snapping = false) =>
+        public static Tween DOMoveZ(this Transform t, float endValue, float duration, bool snapping) =>
             new Tween(t, duration, () =>
             {
                 float from = t.position.z;
@@ -84,7 +80,7 @@ namespace DG.Tweening
             });
 
         // Moves to endValue while rising jumpPower above the straight path and falling back, numJumps times.
-        public static Tween DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false) =>
+        public static Tween DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping) =>
             new Tween(t, duration, () =>
             {
                 var from = t.position;

@@ -29,7 +29,11 @@ public class Boss : Enemy
         }
         currentAttackCD = attackCD;
         stunned = true;
-        await Task.Delay(attackWindup);
+        await DOVirtual.DelayedCall(attackWindup / 1000f, null, false).AsyncWaitForCompletion();
+        if(this==null)
+        {
+            return;
+        }
         int x = Random.Range(0, 2);
         if(x == 0)
         {
@@ -47,14 +51,14 @@ public class Boss : Enemy
             Destroy(go, 3);
             transform.DOMove(vec, 2f, false).SetEase(anCurve);
             // The ram collider stays on for 3 seconds, which covers the 2-second move.
-            await Task.Delay(3000);
+            await DOVirtual.DelayedCall(3, null, false).AsyncWaitForCompletion();
             ramCollider.SetActive(false);
         }
         else
         {
             Vector3 targetPos = pl.transform.position;
             GameObject indicatorC = Instantiate(indicator, targetPos, Quaternion.identity);
-            await Task.Delay(attackWindup);
+            await DOVirtual.DelayedCall(attackWindup / 1000f, null, false).AsyncWaitForCompletion();
             Instantiate(explosion, targetPos, Quaternion.identity);
             Destroy(indicatorC);
         }

@@ -33,7 +33,7 @@ public class Explosion : MonoBehaviour
         Destroy(targetPos2, 1.2f);
         Destroy(targetPos3, 1.2f);
         Destroy(targetPos4, 1.2f);
-        await Task.Delay(1200);
+        await DOVirtual.DelayedCall(1.2f, null, false).AsyncWaitForCompletion();
         // This is cleared before cloning, so the copies inherit false and do not spread further.
         triggerMore = false;
         // Instantiating gameObject copies this explosion along with its current field values.

@@ -21,7 +21,7 @@ public class JumpingEnemy : Enemy
         }
         currentAttackCD = attackCD;
         stunned = true;
-        await Task.Delay(attackWindup);
+        await DOVirtual.DelayedCall(attackWindup / 1000f, null, false).AsyncWaitForCompletion();
         if(this==null)
         {
             return;
@@ -33,7 +33,11 @@ public class JumpingEnemy : Enemy
         GameObject go =Instantiate(indicator, vec, Quaternion.identity);
         Destroy(go, 2f);
         // Damage is checked 1 s after takeoff, before the 1.2 s jump ends.
-        await Task.Delay(1000);
+        await DOVirtual.DelayedCall(1, null, false).AsyncWaitForCompletion();
+        if(this==null)
+        {
+            return;
+        }
         tw = transform.DOShakePosition(1, 1, 10, 90, false, true);
         if (attackRange > disToPlayer)
         {

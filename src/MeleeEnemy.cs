@@ -17,7 +17,7 @@ public class MeleeEnemy : Enemy
         }
         currentAttackCD = attackCD;
         stunned = true;
-        await Task.Delay(attackWindup);
+        await DOVirtual.DelayedCall(attackWindup / 1000f, null, false).AsyncWaitForCompletion();
         // The enemy may have been destroyed during the wind-up.
         if(this==null)
         {

@@ -19,7 +19,7 @@ public class RangedEnemy : Enemy
         }
         currentAttackCD = attackCD;
         stunned = true;
-        await Task.Delay(attackWindup);
+        await DOVirtual.DelayedCall(attackWindup / 1000f, null, false).AsyncWaitForCompletion();
         if (this == null)
         {
             return;

@@ -10,7 +10,7 @@ public class Shockwave : Projectile
     [SerializeField]
     int baseDamage = 20;
     public int rad;
-    private void Awake()
+    private void Start()
     {
         // Grows linearly to (range + rad) times the starting scale over duration, then removes
         // itself.

@@ -1,9 +1,10 @@
-// Stand-in for DOTween (DG.Tweening), not DOTween itself: the Transform tweens the scripts use,
-// advanced by the stand-in engine's loop with the frame's scaled time. A tween takes its start value
-// when it first runs and dies with its target.
+// Stand-in for DOTween (DG.Tweening), not DOTween itself: the Transform tweens and delayed calls the
+// scripts use, advanced by the stand-in engine's loop with the frame's scaled time.
+// A tween takes its start value when it first runs and dies with its target, if it has one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -41,11 +42,17 @@ namespace DG.Tweening
         public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }
         public void Kill() => killed = true;
 
+        // Resumes the awaiting script at the first frame after the tween has completed or died.
+        public async Task AsyncWaitForCompletion()
+        {
+            while (running.Contains(this)) await Task.Yield();
+        }
+
         internal static void Advance(float deltaTime)
         {
             foreach (var tween in running.ToList())
             {
-                if (tween.killed || tween.target == null) running.Remove(tween);
+                if (tween.killed || (tween.target is object && tween.target == null)) running.Remove(tween);
                 else
                 {
                     try { tween.Run(deltaTime); }
@@ -65,6 +72,14 @@ namespace DG.Tweening
             running.Remove(this);
             onComplete?.Invoke();
         }
+    }
+
+    public static class DOVirtual
+    {
+        // A tween of nothing that calls back after delay seconds; the scripts pass ignoreTimeScale false,
+        // so the delay halts while the time scale is 0.
+        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale) =>
+            new Tween(null, delay, () => p => { }).OnComplete(callback);
     }
 
     public static class ShortcutExtensions

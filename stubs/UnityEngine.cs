@@ -68,7 +68,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject go;
-        internal bool awake;
+        internal bool awake, started;
         public GameObject gameObject => go;
         // As in the engine, a destroyed component's transform can no longer be reached.
         public Transform transform => destroyed ? throw new InvalidOperationException(GetType().Name + " has been destroyed") : go.transform;

@@ -146,6 +146,12 @@ public class GameTests
         var melee = Spawn(spawner.tier1list.OfType<MeleeEnemy>().First(), 3, 0);
         Frames(0.3f);
         Assert.True(melee.transform.position.x < 2.5f);
+        // A level-up pause that comes during the wind-up holds the hit until a skill is picked.
+        Real(2, () => melee.stunned);
+        player.GetExperience(100);
+        Real(0.5f);
+        Assert.Equal(1000, Hp);
+        GameplayManager.instance.AddSkill(SkillPrefab(typeof(Stomp)));
         Real(2, () => Hp < 1000);
         Assert.Equal(995, Hp);
         Assert.True(melee.stunned);
@@ -378,6 +384,7 @@ public class GameTests
         Assert.Equal(1000, Hp);
         Frames(0.4f);
         Assert.True(enemy == null);
+        Assert.InRange(wave.transform.localScale.x, 1.8f, 2.2f);
         Frames(0.6f);
         Assert.True(wave == null);
     }

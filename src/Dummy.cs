@@ -6,6 +6,7 @@ using UnityEngine;
 public class Dummy : MonoBehaviour
 {
     private Player pl;
+    private int walls;
 
     private void Awake()
     {
@@ -15,6 +16,7 @@ public class Dummy : MonoBehaviour
     {
         if(collision.gameObject.CompareTag("Wall"))
         {
+            walls++;
             pl.canMove = false;
         }    
     }
@@ -22,7 +24,8 @@ public class Dummy : MonoBehaviour
     {
         if(collision.gameObject.CompareTag("Wall"))
         {
-            pl.canMove = true;
+            if (--walls == 0)
+                pl.canMove = true;
         }      
     }
 }

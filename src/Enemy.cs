@@ -77,8 +77,9 @@ public class Enemy : MonoBehaviour
         // Fractional damage is truncated.
         currentHitPoints -= (int)amount;
         sRenderer.material.color = secondaryColor;
-        // Death fires only below zero, so a hit that lands exactly on 0 HP leaves the enemy alive.
-        if (currentHitPoints < 0)
+        // Death fires once, on the hit that takes HP below zero, so a hit that lands exactly on 0 HP
+        // leaves the enemy alive.
+        if (currentHitPoints < 0 && currentHitPoints + (int)amount >= 0)
         {
             Death();
         }

@@ -28,7 +28,7 @@ public class FireShield : Skill
         // The whole ring spins at a constant speed forever, and the elements are children, so they
         // turn with it.
         transform.DORotate(new Vector3(0, 0, 360), rotDuration, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear);
-        description = "Summon " + numOfProjectiles.ToString() + 1.ToString() + " that spin around your character, and deal damage with each hit. Click 'U' to enlarge the circle.";
+        description = "Summon " + (numOfProjectiles + 1).ToString() + " that spin around your character, and deal damage with each hit. Click 'U' to enlarge the circle.";
 
     }
     private void Update()

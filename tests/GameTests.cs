@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using TMPro;
 using UnityEngine;
@@ -46,14 +45,7 @@ public class GameTests
         }
     }
 
-    static T Get<T>(object obj, string name)
-    {
-        for (var type = obj.GetType(); ; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return (T)field.GetValue(obj);
-        }
-    }
+    static T Get<T>(object obj, string name) => (T)SampleScene.Field(obj, name).GetValue(obj);
 
     static List<T> All<T>() => Engine.Live().Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
 
@@ -302,7 +294,7 @@ public class GameTests
     public void KnifeFliesToTheEnemyNearestThePlayer()
     {
         var knife = player.transform.GetChild(0).GetChild(0).GetComponent<KnifeThrow>();
-        typeof(KnifeThrow).GetField("currentCD", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(knife, 0.1f);
+        SampleScene.Field(knife, "currentCD").SetValue(knife, 0.1f);
         var far = Spawn(spawner.tier1list[0], -7, 0);
         var near = Spawn(spawner.tier1list[0], 0, 4);
         Frames(0.5f);

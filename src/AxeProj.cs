@@ -34,7 +34,7 @@ public class AxeProj : Projectile
     {
         if(collision.gameObject.CompareTag("Enemy"))
         {
-            collision.gameObject.GetComponent<Enemy>().RecieveRamage(damageAmount);
+            collision.gameObject.GetComponent<Enemy>().RecieveDamage(damageAmount);
         }
     }
 

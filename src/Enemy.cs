@@ -72,7 +72,7 @@ public class Enemy : MonoBehaviour
 
     }
 
-    public async void RecieveRamage(float amount)
+    public async void RecieveDamage(float amount)
     {
         // Fractional damage is truncated.
         currentHitPoints -= (int)amount;

@@ -9,7 +9,7 @@ public class FireElementProj : Projectile
     {
         if(collision.gameObject.CompareTag("Enemy"))
         {
-            collision.gameObject.GetComponent<Enemy>().RecieveRamage(damageAmount);
+            collision.gameObject.GetComponent<Enemy>().RecieveDamage(damageAmount);
         }
     }
 }

@@ -21,7 +21,7 @@ public class KnifeProjectile : Projectile
         {
             // The move tween has to be stopped before destruction.
             tw.Kill();
-            collision.gameObject.GetComponent<Enemy>().RecieveRamage(damageAmount);
+            collision.gameObject.GetComponent<Enemy>().RecieveDamage(damageAmount);
             Destroy(gameObject);
         }
     }

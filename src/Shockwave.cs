@@ -24,7 +24,7 @@ public class Shockwave : Projectile
         if (collision.gameObject.CompareTag("Enemy"))
         {
             // Damage is damageAmount plus baseDamage; a level 2 stomp gives 20 + 20 = 40.
-            collision.gameObject.GetComponent<Enemy>().RecieveRamage(damageAmount+baseDamage);
+            collision.gameObject.GetComponent<Enemy>().RecieveDamage(damageAmount+baseDamage);
         }
     }
 }

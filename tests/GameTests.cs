@@ -186,7 +186,7 @@ public class GameTests
         Real(3, () => Hp < 1000);
         Assert.True(Hp < 1000);
         Assert.False(SampleScene.winPanel.activeSelf);
-        boss.RecieveRamage(1000);
+        boss.RecieveDamage(1000);
         Assert.True(SampleScene.winPanel.activeSelf);
     }
 
@@ -230,12 +230,12 @@ public class GameTests
     {
         var melee = Spawn(spawner.tier1list.OfType<MeleeEnemy>().First(), 0, 8);
         Unarmed();
-        melee.RecieveRamage(20);
+        melee.RecieveDamage(20);
         Assert.Equal(0, melee.GetComponent<SpriteRenderer>().material.color.g);
         Frames(0.05f);
         Assert.True(melee != null);
         Assert.Empty(All<ExperiencePoint>());
-        melee.RecieveRamage(1);
+        melee.RecieveDamage(1);
         Frames(0.05f);
         Assert.True(melee == null);
         Assert.DoesNotContain(melee, spawner.livingEnemies);

@@ -25,14 +25,14 @@ public class Explosion : MonoBehaviour
         {
             return;
         }
-        GameObject targetPos = Instantiate(indicator, vec1, Quaternion.identity);
-        GameObject targetPos2 = Instantiate(indicator, vec2, Quaternion.identity);
-        GameObject targetPos3 = Instantiate(indicator, vec3, Quaternion.identity);
-        GameObject targetPos4 = Instantiate(indicator, vec4, Quaternion.identity);
-        Destroy(targetPos, 1.2f);
-        Destroy(targetPos2, 1.2f);
-        Destroy(targetPos3, 1.2f);
-        Destroy(targetPos4, 1.2f);
+        GameObject indicator1 = Instantiate(indicator, vec1, Quaternion.identity);
+        GameObject indicator2 = Instantiate(indicator, vec2, Quaternion.identity);
+        GameObject indicator3 = Instantiate(indicator, vec3, Quaternion.identity);
+        GameObject indicator4 = Instantiate(indicator, vec4, Quaternion.identity);
+        Destroy(indicator1, 1.2f);
+        Destroy(indicator2, 1.2f);
+        Destroy(indicator3, 1.2f);
+        Destroy(indicator4, 1.2f);
         await DOVirtual.DelayedCall(1.2f, null, false).AsyncWaitForCompletion();
         // This is cleared before cloning, so the copies inherit false and do not spread further.
         triggerMore = false;

@@ -61,10 +61,10 @@ public class FireShield : Skill
         int step = 360 / numOfProjectiles;
         for (int i = 1; i < numOfProjectiles + 1; i++)
         {
-            float x = Mathf.Sin(i * step * Mathf.Deg2Rad);
-            float y = Mathf.Cos(i * step * Mathf.Deg2Rad);
+            float y = Mathf.Sin(i * step * Mathf.Deg2Rad);
+            float x = Mathf.Cos(i * step * Mathf.Deg2Rad);
             // The elements are placed in world space around the player, at radius from it.
-            Vector2 vec = new Vector2(y * radius + pl.transform.position.x, x * radius + pl.transform.position.y);
+            Vector2 vec = new Vector2(x * radius + pl.transform.position.x, y * radius + pl.transform.position.y);
             GameObject go = Instantiate(fireShieldElemPrefab, vec, Quaternion.identity, transform);
             fireElements.Add(go);
         }

@@ -27,18 +27,18 @@ public class KnifeThrow : Skill
             // closest to the player, not the one closest to the thrower.
             float minDistance = spawner.livingEnemies.Min(x => x.disToPlayer);
             // First matches the Min result exactly, so it always finds an entry.
-            var go2 = spawner.livingEnemies.First(x => x.disToPlayer == minDistance);
-            if(go2==null)
+            var nearestEnemy = spawner.livingEnemies.First(x => x.disToPlayer == minDistance);
+            if(nearestEnemy==null)
             {
                 return;
             }
             var go = Instantiate(knife, transform.position, knife.transform.rotation);
-            Vector3 vectorToTarget = go2.transform.position - go.transform.position;
+            Vector3 vectorToTarget = nearestEnemy.transform.position - go.transform.position;
             float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg;
             // The sprite points along local up, so 90° is subtracted from the direction angle, and
             // the prefab's own z rotation is added on top.
             go.transform.rotation = Quaternion.Euler(0f, 0f, (angle - 90) + go.transform.rotation.eulerAngles.z);
-            go.GetComponent<KnifeProjectile>().TargetEnemy(go2.transform.position);
+            go.GetComponent<KnifeProjectile>().TargetEnemy(nearestEnemy.transform.position);
             currentCD = cooldown;
         }
         

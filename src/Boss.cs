@@ -37,7 +37,7 @@ public class Boss : Enemy
         int x = Random.Range(0, 2);
         if(x == 0)
         {
-            Vector2 vec = new Vector2(0, 0);
+            Vector2 vec = Vector2.zero;
             float dist = Vector3.Distance(transform.position, pl.transform.position);
             // This is the unit vector from the player to the boss.
             vec.x = (transform.position.x - pl.transform.position.x) / dist;

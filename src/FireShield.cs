@@ -40,7 +40,7 @@ public class FireShield : Skill
             transform.DOScale(new Vector3(2, 2, 1), scaleDuration).OnComplete(
                 () =>
                 {
-                    transform.DOScale(new Vector3(1, 1, 1), scaleDuration);
+                    transform.DOScale(Vector3.one, scaleDuration);
                 }
                 );
             cooldown = 10f;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core.PathCore;
 public class Shockwave : Projectile
 {
     [SerializeField]

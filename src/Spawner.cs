@@ -44,7 +44,7 @@ public class Spawner : MonoBehaviour
             // Positions are around the world origin, not the player.
             Vector2 pos=new Vector2(Random.Range(-range.x, range.x), Random.Range(-range.y, range.y));
             Enemy g = Instantiate(list[Random.Range(0,list.Count)], pos, Quaternion.identity);
-            g.GetComponent<Enemy>().spawner = this;
+            g.spawner = this;
             livingEnemies.Add(g);
         }
     }

@@ -127,9 +127,3 @@ namespace DG.Tweening
             });
     }
 }
-
-namespace DG.Tweening.Plugins.Core.PathCore
-{
-    // Shockwave imports this namespace and uses nothing of it; this type only makes the namespace exist.
-    internal class Path { }
-}
